@@ -8,7 +8,6 @@ using Sherpa.SherpaBSTier;			// BSTier Class Base
 using Sherpa.DataTierInterface;		// Datatier Interface
 using Sherpa.BSTierInterface;
 using Topos.TPDataTier;				// Common Datatier 
-using Topos.TPDataTier.Setups;
 using Topos.ToposExceptions; 
 using Topos.TPDBConnection;
 using Topos.SessionTypes; 

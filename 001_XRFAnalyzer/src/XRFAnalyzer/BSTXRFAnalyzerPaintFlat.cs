@@ -7,7 +7,6 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using Topos.TPDataTier; 
-using Topos.TPDataTier.Setups;
 using Sherpa.SherpaBSTier;			// BSTier Class Base
 using Sherpa.BSTierInterface;
 using Sherpa.DataTierInterface;

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Sherpa.DataTierInterface; //Direct Dependencies
 using Sherpa.BSTierInterface;
 using Topos.TPDataTier;
-using Topos.TPDataTier.Setups;
 using Topos.Utility;
 using Topos.ToposExceptions;
 using Topos.DatabaseTypes;
@@ -23,7 +22,7 @@ namespace DraveZo.Data
 		// members
 		private DataTable mSplDataTbl;
 		private DataTable mEleDataTbl;
-		private MakeDataTable mDataTblSample;
+		private MakeDataTbl mDataTblSample;
 		private MakeDataTbl mDataTblElem;
 		private int mFlagTokenCnt;
 		private ArrayList mEleNameList;
@@ -68,7 +67,7 @@ namespace DraveZo.Data
 				mSplDataTbl = new DataTable("Samples");
 				dataSet.Tables.Add( mSplDataTbl );
 			}			
-			mDataTblSample = new MakeDataTable( mSplDataTbl );
+			mDataTblSample = new MakeDataTbl( mSplDataTbl );
 			if ((!mSplDataTbl.Columns.Contains("SplID")))
 			{
 				// Add Auto Increment SampleID

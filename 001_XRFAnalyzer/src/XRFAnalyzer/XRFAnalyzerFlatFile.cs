@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Sherpa.DataTierInterface; //Direct Dependencies
 using Sherpa.BSTierInterface;
 using Topos.TPDataTier;
-using Topos.TPDataTier.Setups;
 using Topos.Utility;
 using Topos.ToposExceptions;
 using Topos.DatabaseTypes;
@@ -43,7 +42,7 @@ namespace DraveZo.Data
 
 				DataTable tbl = new DataTable( "XRF Analyzer" );
 				dataSet.Tables.Add( tbl );
-				MakeDataTable setAnalysis = new MakeDataTable( tbl );
+				MakeDataTbl setAnalysis = new MakeDataTbl( tbl );
 
 				// Retrieve column names 
 				GetLine();

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Sherpa.DataTierInterface; //Direct Dependencies
 using Sherpa.BSTierInterface;
 using Topos.TPDataTier;
-using Topos.TPDataTier.Setups;
 using Topos.Utility;
 using Topos.ToposExceptions;
 using Topos.DatabaseTypes;

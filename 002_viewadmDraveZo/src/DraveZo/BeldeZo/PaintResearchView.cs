@@ -6,19 +6,13 @@ using System.Collections.Generic;
 using System.Data;
 
 using Topos;
-using Topos.Database;
 using Topos.SessionTypes;
-using Topos.Utilities;
-using SherpaClientDef;
-using Sherpa.Client;
-using Sherpa.Database;
 using Sherpa.View.Utilities;
 using Sherpa.View;
 using Sherpa.View.Research;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinGrid;
-using Infragistics.Win.UltraWinGrid.ExcelExport;
 
 namespace DraveZo.View
 {

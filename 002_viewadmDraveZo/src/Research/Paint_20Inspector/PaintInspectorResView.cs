@@ -5,13 +5,20 @@ using System.Drawing.Imaging;
 using Sherpa;
 using Sherpa.View;
 using Sherpa.View.Research;
-using Sherpa.Client.Def.Research;
-using Sherpa.View.Chart;
-
-using DraveZo.View.XRF;
 
 namespace DraveZo.View
 {
+	/// <summary>
+	/// Research view of the paint inspector data (PaintCustResearchView).
+	/// </summary>
+	public class PaintInspectorResView : ResearchView
+	{
+		public PaintInspectorResView(SherpaViewProp prop, ISession iSess)
+			: base(prop, iSess)
+		{
+		}
+	}
+
 	public enum StampActions
 	{
 		EditedBy = 0x0001,

@@ -8,7 +8,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 using Sherpa.View;
 using Sherpa.View.Research;
-using Sherpa.View.Chart;
 using Topos.SherpaExceptions;
 
 namespace DraveZo.View

@@ -30,7 +30,7 @@ namespace DraveZo.Data
 
         DataTable splDataTbl = new DataTable("Samples");
         dataSet.Tables.Add(splDataTbl);
-        MakeDataTable dataTblSample = new MakeDataTable(splDataTbl);
+        MakeDataTbl dataTblSample = new MakeDataTbl(splDataTbl);
         if (!splDataTbl.Columns.Contains("SplID"))
         {
           DataColumn autoIncColumn = new DataColumn("SplID",

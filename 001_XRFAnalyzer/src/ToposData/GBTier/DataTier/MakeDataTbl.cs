@@ -2,10 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 
-using Topos.Configuration;
-using Topos.Sample;
 using Topos.DatabaseTypes;
-using Topos.DBConnection;
 using Topos.TPDataTier;
 
 namespace DraveZo.Data

@@ -1,9 +1,6 @@
 using System;
 
-using Topos.Configuration;
-using Topos.Sample;
 using Topos.DatabaseTypes;
-using Topos.DBConnection;
 
 using Sherpa.DataTierInterface;
 using Topos.TPDataTier;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Windows.Forms;
 
 using Infragistics.Win.UltraWinGrid;
-using Infragistics.Shared;
 
 using Topos.Utility;
 
