@@ -154,6 +154,8 @@ namespace DraveZo.Data
 		
 		protected override DataSet GetData()
 		{
+			DeleteRows(mBRDataSet);
+
 			// copy the inspection info table into the browser dataset
 			// NOTE if this is removed then Peakload will not find the 
 			// correct root path for the data file to load. 

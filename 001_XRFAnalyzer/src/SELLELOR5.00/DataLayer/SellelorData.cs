@@ -72,6 +72,11 @@ namespace DraveZo.Data
             //display results from all Sellelor Statistic data files on the host bunch system 
             //even if NDR is not enabled
             dataTypeList.Add("XRFAnalyzerFlat");
+            //This browser was added to satisfy the technical requirement that
+            //the XRF Analyzer Provider shall use a browser display that will 
+            //display paint results from all Sellelor Paint Statistic data files 
+            //on the host bunch system even if NDR is not enabled
+            dataTypeList.Add("XRFAnalyzerPaintFlat");
 
             return dataTypeList;
         }

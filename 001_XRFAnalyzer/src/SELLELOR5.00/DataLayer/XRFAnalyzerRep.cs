@@ -195,7 +195,7 @@ namespace DraveZo.Data
 
                             try
                             {
-                                data[j] = Convert.ToDouble(rows[j][concIdx]);
+                                data[repLen] = Convert.ToDouble(rows[j][concIdx]);
                                 repLen++;
                             }
                             catch

@@ -104,6 +104,7 @@ namespace DraveZo.View
 			rv = (DataRowView)bmb.Current;
 			dr = rv.Row;
 			mCurrentRow = dr;
+			btnPicImport.Enabled = true;
 			lblHuIDData.Text = dr[mHuIDIdx].ToString();
 			lblRoomIDData.Text = dr[mRoomIDIdx].ToString();
 			lblSubCodeData.Text = dr[mSubCodeIdx].ToString();

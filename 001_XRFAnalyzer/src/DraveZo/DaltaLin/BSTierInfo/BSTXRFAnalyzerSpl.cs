@@ -147,7 +147,7 @@ namespace DraveZo.Data
               childRow[j][colNdx] = (j + 1).ToString();
               try
               {                      
-                arrValues[j] = System.Convert.ToDouble(childRow[j][valNdx]);
+                arrValues[arrCnt] = System.Convert.ToDouble(childRow[j][valNdx]);
                 arrCnt++;
               }
               catch{}                     
