@@ -23,6 +23,9 @@ namespace Infragistics.Win.UltraWinGrid
 		private DataGridView mView = new DataGridView();
 		private Label mCaption = new Label();
 		private object mDataSource;
+		private bool mClearSelection;
+		private System.Collections.Generic.Dictionary<string, DataGridViewColumn> mColumnSettings =
+			new System.Collections.Generic.Dictionary<string, DataGridViewColumn>();
 		private UltraGridLayout mLayout;
 		private RowsCollection mRows;
 
@@ -39,15 +42,49 @@ namespace Infragistics.Win.UltraWinGrid
 			mView.AllowUserToAddRows = false;
 			mView.AllowUserToDeleteRows = false;
 			mView.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+			// The DataGridView (re)binds when it is shown and then selects its current row; an UltraGrid
+			// selects no row until the user does, so that selection is undone.
+			mView.DataBindingComplete += delegate { mClearSelection = mView.Rows.Count > 0; };
 			mView.SelectionChanged += delegate
 			{
-				if (AfterSelectChange != null)
+				if (mClearSelection)
+				{
+					mClearSelection = false;
+					mView.ClearSelection();
+				}
+				else if (AfterSelectChange != null)
 					AfterSelectChange(this, new AfterSelectChangeEventArgs());
+			};
+			// Column settings made through the layout outlive the columns of a rebinding.
+			mView.ColumnAdded += delegate(object sender, DataGridViewColumnEventArgs e)
+			{
+				DataGridViewColumn settings;
+				if (mColumnSettings.TryGetValue(e.Column.DataPropertyName, out settings))
+					ApplySettings(settings, e.Column);
 			};
 			Controls.Add(mView);
 			Controls.Add(mCaption);
 			mLayout = new UltraGridLayout(this);
 			mRows = new RowsCollection(mView);
+		}
+
+		/// <summary>The settings kept for a column (a template not shown), applied to the shown one too.</summary>
+		internal void SetColumn(string key, Action<DataGridViewColumn> set)
+		{
+			DataGridViewColumn settings;
+			if (!mColumnSettings.TryGetValue(key, out settings))
+				mColumnSettings[key] = settings = new DataGridViewTextBoxColumn();
+			set(settings);
+			foreach (DataGridViewColumn col in mView.Columns)
+				if (col.DataPropertyName == key)
+					ApplySettings(settings, col);
+		}
+
+		private static void ApplySettings(DataGridViewColumn settings, DataGridViewColumn col)
+		{
+			col.DefaultCellStyle.Format = settings.DefaultCellStyle.Format;
+			col.Width = settings.Width;
+			col.Visible = settings.Visible;
 		}
 
 		internal DataGridView View
@@ -225,17 +262,6 @@ namespace Infragistics.Win.UltraWinGrid
 			mColumn = column;
 		}
 
-		private DataGridViewColumn ViewColumn
-		{
-			get
-			{
-				foreach (DataGridViewColumn col in mGrid.View.Columns)
-					if (col.DataPropertyName == mColumn.ColumnName)
-						return col;
-				throw new InvalidOperationException("Column " + mColumn.ColumnName + " is not shown");
-			}
-		}
-
 		public string Key
 		{
 			get { return mColumn.ColumnName; }
@@ -248,27 +274,21 @@ namespace Infragistics.Win.UltraWinGrid
 
 		public string Format
 		{
-			get { return ViewColumn.DefaultCellStyle.Format; }
-			set { ViewColumn.DefaultCellStyle.Format = value; }
+			set { mGrid.SetColumn(Key, delegate(DataGridViewColumn col) { col.DefaultCellStyle.Format = value; }); }
 		}
 
 		public int Width
 		{
-			get { return ViewColumn.Width; }
-			set { ViewColumn.Width = value; }
+			set { mGrid.SetColumn(Key, delegate(DataGridViewColumn col) { col.Width = value; }); }
 		}
 
 		public bool Hidden
 		{
-			get { return !ViewColumn.Visible; }
-			set { ViewColumn.Visible = !value; }
+			set { mGrid.SetColumn(Key, delegate(DataGridViewColumn col) { col.Visible = !value; }); }
 		}
 
-		public Activation CellActivation
-		{
-			get { return ViewColumn.ReadOnly ? Activation.NoEdit : Activation.AllowEdit; }
-			set { ViewColumn.ReadOnly = value != Activation.AllowEdit; }
-		}
+		/// <summary>The grid's cells are read-only whatever the activation.</summary>
+		public Activation CellActivation { get; set; }
 	}
 
 	public class RowsCollection
