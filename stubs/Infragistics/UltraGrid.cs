@@ -20,7 +20,7 @@ namespace Infragistics.Win.UltraWinGrid
 
 	public class UltraGrid : Control, ISupportInitialize
 	{
-		private DataGridView mView = new DataGridView();
+		private DataGridView mView = new RowSelectView();
 		private Label mCaption = new Label();
 		private object mDataSource;
 		private bool mClearSelection;
@@ -47,11 +47,10 @@ namespace Infragistics.Win.UltraWinGrid
 			mView.DataBindingComplete += delegate { mClearSelection = mView.Rows.Count > 0; };
 			mView.SelectionChanged += delegate
 			{
-				if (mClearSelection)
-				{
-					mClearSelection = false;
+				bool byBinding = mClearSelection && Control.MouseButtons == MouseButtons.None;
+				mClearSelection = false;
+				if (byBinding)
 					mView.ClearSelection();
-				}
 				else if (AfterSelectChange != null)
 					AfterSelectChange(this, new AfterSelectChangeEventArgs());
 			};
@@ -140,6 +139,19 @@ namespace Infragistics.Win.UltraWinGrid
 		public void BeginInit() { }
 
 		public void EndInit() { }
+	}
+
+	/// <summary>A DataGridView on which Ctrl+click adds a row to the selection or takes it out (Mono's loses the selection).</summary>
+	class RowSelectView : DataGridView
+	{
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			HitTestInfo hit = HitTest(e.X, e.Y);
+			if ((ModifierKeys & Keys.Control) != 0 && hit.RowIndex >= 0)
+				Rows[hit.RowIndex].Selected = !Rows[hit.RowIndex].Selected;
+			else
+				base.OnMouseDown(e);
+		}
 	}
 
 	public class UltraGridLayout

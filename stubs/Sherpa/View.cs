@@ -176,6 +176,7 @@ namespace Sherpa.View.Research
 			mPanelMain.Dock = DockStyle.Fill;
 			mPanelMain.Controls.Add(mGrid);
 			Controls.Add(mPanelMain);
+			ClientSize = new Size(920, 614);
 		}
 
 		public Panel PanelMain
