@@ -23,7 +23,6 @@ namespace Infragistics.Win.UltraWinGrid
 		private DataGridView mView = new RowSelectView();
 		private Label mCaption = new Label();
 		private object mDataSource;
-		private bool mClearSelection;
 		private System.Collections.Generic.Dictionary<string, DataGridViewColumn> mColumnSettings =
 			new System.Collections.Generic.Dictionary<string, DataGridViewColumn>();
 		private UltraGridLayout mLayout;
@@ -42,16 +41,9 @@ namespace Infragistics.Win.UltraWinGrid
 			mView.AllowUserToAddRows = false;
 			mView.AllowUserToDeleteRows = false;
 			mView.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-			// The DataGridView (re)binds when it is shown and then selects its current row; an UltraGrid
-			// selects no row until the user does, so that selection is undone.
-			mView.DataBindingComplete += delegate { mClearSelection = mView.Rows.Count > 0; };
 			mView.SelectionChanged += delegate
 			{
-				bool byBinding = mClearSelection && Control.MouseButtons == MouseButtons.None;
-				mClearSelection = false;
-				if (byBinding)
-					mView.ClearSelection();
-				else if (AfterSelectChange != null)
+				if (AfterSelectChange != null)
 					AfterSelectChange(this, new AfterSelectChangeEventArgs());
 			};
 			// Column settings made through the layout outlive the columns of a rebinding.
@@ -129,6 +121,7 @@ namespace Infragistics.Win.UltraWinGrid
 				DataTable table = BoundTable;
 				mView.DataSource = value;
 				mView.DataMember = (value is DataSet && table != null) ? table.TableName : "";
+				mView.ClearSelection();
 				if (PropertyChanged != null)
 					PropertyChanged(this, new PropertyChangedEventArgs(new PropChangeInfo("DataSource")));
 				if (InitializeLayout != null)
@@ -141,9 +134,18 @@ namespace Infragistics.Win.UltraWinGrid
 		public void EndInit() { }
 	}
 
-	/// <summary>A DataGridView on which Ctrl+click adds a row to the selection or takes it out (Mono's loses the selection).</summary>
+	/// <summary>
+	/// A DataGridView on which Ctrl+click adds a row to the selection or takes it out (Mono's loses the
+	/// selection), and which selects no row when it binds (an UltraGrid selects none until the user does).
+	/// </summary>
 	class RowSelectView : DataGridView
 	{
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);    // binds again, and selects the current row
+			ClearSelection();
+		}
+
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
 			HitTestInfo hit = HitTest(e.X, e.Y);
