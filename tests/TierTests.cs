@@ -212,14 +212,15 @@ namespace DraveZo.Tests
 			browserParam.SampleIDs.Add(9);
 			browserParam.SelectKey = "LinePos";
 
-			foreach (BrowserParam saved in new BrowserParam[] { fileParams, browserParam })
+			foreach (BrowserSelectBaseParam saved in new BrowserSelectBaseParam[] { fileParams, browserParam })
 			{
 				MemoryStream stream = new MemoryStream();
 				saved.Save(stream);
 				stream.Position = 0;
-				BrowserParam restored = (BrowserParam)new BinaryFormatter().Deserialize(stream);
+				BrowserSelectBaseParam restored = (BrowserSelectBaseParam)new BinaryFormatter().Deserialize(stream);
 				Assert.Equal(saved.GetType(), restored.GetType());
 				Assert.Equal(saved.SampleIDs.ToArray(), restored.SampleIDs.ToArray());
+				Assert.Equal(saved.SelectKey, restored.SelectKey);
 			}
 		}
 
