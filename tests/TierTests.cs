@@ -240,7 +240,7 @@ namespace DraveZo.Tests
 		public void BrowserSelectionDialogOpensOnTheTiersBrowserDataWithRunningAverageOptions()
 		{
 			BSTier tier = Tier("XRFAnalyzerPaint", "paint.csv");
-			tier.BeginAcquire(Acq.Query, null).GetStatus();
+			tier.BeginAcquire(Acq.Query, null);    // a query, as when the tier's own dialog opens
 			BrowserSelectionDlg dlg = new BrowserSelectionDlg(tier, new SampleBrowserParam());
 			dlg.Show();
 
