@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using DraveZo.Data;
@@ -201,6 +202,16 @@ namespace DraveZo.Tests
 
 			SampleSelectParam restored = (SampleSelectParam)Tier("XRFAnalyzerPaint", "paint.csv", saved).GetDepSessionObject();
 			Assert.Equal(new object[] { 1, 3 }, restored.SampleIDs.ToArray());
+
+			// a session saved by another data type: its params are refused before they are created
+			saved = new MemoryStream();
+			new FileParams().Save(saved);
+			foreach (string dataType in new[] { "XRFAnalyzerPaint", "XRFAnalyzerSampleSelect", "XRFAnalyzerPaintFlat" })
+			{
+				saved.Position = 0;
+				BSTierException e = Assert.Throws<BSTierException>(() => Tier(dataType, "paint.csv", saved));
+				Assert.IsType<SerializationException>(e.InnerException);
+			}
 		}
 
 		[Fact]

@@ -81,6 +81,7 @@ namespace DraveZo.Data
 			try
 			{
 				IFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new SampleSelectParamBinder();
 				setupParams = 
 					(SampleSelectParam)formatter.Deserialize(stream);
 				if (setupParams != null)

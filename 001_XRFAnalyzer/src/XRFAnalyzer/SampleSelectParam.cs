@@ -119,4 +119,23 @@ namespace DraveZo.Data
 			}
 		}
 	}
+
+	/// <summary>
+	/// Lets a formatter create only the types that saved SampleSelectParams hold.
+	/// </summary>
+	public class SampleSelectParamBinder : SerializationBinder
+	{
+		private static readonly Type[] mTypes = { typeof(SampleSelectParam), typeof(ArrayList) };
+
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			foreach (Type type in mTypes)
+			{
+				if (type.FullName == typeName &&
+					type.Assembly.GetName().Name == new System.Reflection.AssemblyName(assemblyName).Name)
+					return type;
+			}
+			throw new SerializationException("Unexpected type in Query Parameters: " + typeName);
+		}
+	}
 }

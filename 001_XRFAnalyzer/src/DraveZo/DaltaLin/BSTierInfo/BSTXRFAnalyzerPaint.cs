@@ -80,6 +80,7 @@ namespace DraveZo.Data
       try
       {
         BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = new SampleSelectParamBinder();
         sampleSelectParam = (SampleSelectParam)formatter.Deserialize(stream);
         if (sampleSelectParam != null)
         {
