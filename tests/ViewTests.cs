@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using DraveZo.Data;
@@ -63,6 +64,34 @@ namespace DraveZo.Tests
 		static void Raise(Control control, string onEvent)
 		{
 			control.GetType().GetMethod(onEvent, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+		}
+
+		/// <summary>Import Picture... with the file typed in its file dialog and Open; returns the message shown, if any.</summary>
+		static string ImportPicture(Control view, string path)
+		{
+			string message = null;
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+				{
+					if (form.Text == "Select Picture")
+					{
+						form.Controls.OfType<ComboBox>().Single(c => c.Text == "").Text = path;
+						form.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+					}
+					else if (form.Text == "Error")
+					{
+						message = form.Text;
+						form.Close();
+					}
+				}
+			};
+			timer.Start();
+			Find<Button>(view, "btnPicImport").PerformClick();
+			timer.Stop();
+			return message;
 		}
 
 		[Fact]
@@ -131,6 +160,15 @@ namespace DraveZo.Tests
 
 			Find<Button>(view, "btnPicDelete").PerformClick();
 			Assert.Equal(DBNull.Value, data.Tables["Samples"].Rows[0]["Picture"]);
+
+			// a file that is no picture is refused and the sample keeps none; a picture file is imported
+			Assert.Equal("Error", ImportPicture(view, File("paint.csv")));
+			Assert.Equal(DBNull.Value, data.Tables["Samples"].Rows[0]["Picture"]);
+			string pngFile = Path.Combine(Path.GetTempPath(), "sample.png");
+			System.IO.File.WriteAllBytes(pngFile, png.ToArray());
+			Assert.Null(ImportPicture(view, pngFile));
+			Assert.Equal(png.ToArray(), data.Tables["Samples"].Rows[0]["Picture"]);
+			Assert.True(Find<Button>(view, "btnPicDelete").Enabled);
 			Raise(view, "OnDeactivate");
 			Assert.Equal(1, session.Changes);
 			view.Close();
@@ -176,6 +214,18 @@ namespace DraveZo.Tests
 			Assert.Null(reopened.XRFSheetsTbl);
 
 			Assert.Throws<AddInException>(() => views.GetView(null, Info("GPSChartView"), session));
+
+			// the listed views are the ones GetView makes
+			ViewInfo[] listed = views.GetViewList("XRFAnalyzerPaint");
+			Assert.Equal(new[] { "PaintResearchView", "PaintCustResearchView" }, listed.Select(v => v.ViewTypeName));
+			Assert.All(listed, v => Assert.NotNull(views.GetView(null, v, session)));
+
+			// saved query params given as view properties are refused before they are created
+			saved = new MemoryStream();
+			new SampleSelectParam().Save(saved);
+			saved.Position = 0;
+			ViewException e = Assert.Throws<ViewException>(() => views.GetView(saved, Info("PaintResearchView"), session));
+			Assert.IsType<SerializationException>(e.InnerException);
 		}
 	}
 }

@@ -516,10 +516,10 @@ namespace DraveZo.View
 
 					byte[] img = new byte[fs.Length];
 					fs.Read(img,0,System.Convert.ToInt32(fs.Length));
-					mCurrentRow[mPictIdx] = img;
 
-					Bitmap bmp = new Bitmap (new MemoryStream(img));
+					Bitmap bmp = new Bitmap (Image.FromStream(new MemoryStream(img)));
 					ultraPictureBox1.Image = bmp;
+					mCurrentRow[mPictIdx] = img;
 					EnablePicture(true);
 					mPictureViewChanged = true;
 				}

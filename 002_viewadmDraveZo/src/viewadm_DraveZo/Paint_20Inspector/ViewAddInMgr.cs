@@ -52,6 +52,7 @@ namespace DraveZo.View
     public SherpaView GetView(System.IO.Stream stream, ViewInfo viewInfo, ISession iSess)
     {
       BinaryFormatter bf = new BinaryFormatter();
+      bf.Binder = new ViewPropBinder();
       SherpaView      view = null;
 
       if(viewInfo.ViewTypeName.CompareTo("PaintResearchView") == 0)
@@ -139,13 +140,33 @@ namespace DraveZo.View
     public ViewInfo[] GetViewList(string dataTypeName)
     {
       ViewInfo[] dummy;
-      ViewInfo[] viewList = new ViewInfo[1];
-      viewList[0] = new ViewInfo("BeldeZo", "ChartView", "GPSChartView", "Surface Contour Chart", null, false);
+      ViewInfo[] viewList = new ViewInfo[2];
+      viewList[0] = new ViewInfo("DraveZoView", "ResearchView", "PaintResearchView", "Paint Research View", null, false);
+      viewList[1] = new ViewInfo("DraveZoView", "ResearchView", "PaintCustResearchView", "Paint Inspector View", null, false);
 
       dummy = viewList;
       return dummy;
     }
 
     #endregion
+  }
+
+  /// <summary>
+  /// Lets a formatter create only the types that saved view properties hold.
+  /// </summary>
+  public class ViewPropBinder : SerializationBinder
+  {
+    private static readonly Type[] mTypes = { typeof(ResearchProp), typeof(PaintInspectorProp), typeof(System.Data.DataTable), typeof(Version) };
+
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+      foreach (Type type in mTypes)
+      {
+        if (type.FullName == typeName &&
+            type.Assembly.GetName().Name == new AssemblyName(assemblyName).Name)
+          return type;
+      }
+      throw new SerializationException("Unexpected type in View Properties: " + typeName);
+    }
   }
 }
