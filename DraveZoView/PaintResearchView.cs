@@ -117,7 +117,7 @@ namespace DraveZo.View
 
 			if (ultraPictureBox1.Image != null)
 			{
-				((Bitmap)ultraPictureBox1.Image).Dispose();
+				ultraPictureBox1.Image.Dispose();
 				ultraPictureBox1.Image = null;
 			}
 			if (dr[mPictIdx] != System.DBNull.Value)
@@ -176,11 +176,7 @@ namespace DraveZo.View
 		}
 		public override bool SaveView(Stream stream)
 		{
-			bool		retValue;
-
-			retValue = base.SaveView(stream);
-
-			return retValue;
+			return base.SaveView(stream);
 		}
 
 		#region Component Designer generated code
@@ -540,7 +536,7 @@ namespace DraveZo.View
 		{
 			if (ultraPictureBox1.Image != null)
 			{
-				((Bitmap)ultraPictureBox1.Image).Dispose();
+				ultraPictureBox1.Image.Dispose();
 				ultraPictureBox1.Image = null;
 				mCurrentRow[mPictIdx] = System.DBNull.Value;
 				EnablePicture(false);

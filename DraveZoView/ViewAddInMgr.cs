@@ -139,13 +139,11 @@ namespace DraveZo.View
 
     public ViewInfo[] GetViewList(string dataTypeName)
     {
-      ViewInfo[] dummy;
       ViewInfo[] viewList = new ViewInfo[2];
       viewList[0] = new ViewInfo("DraveZoView", "ResearchView", "PaintResearchView", "Paint Research View", null, false);
       viewList[1] = new ViewInfo("DraveZoView", "ResearchView", "PaintCustResearchView", "Paint Inspector View", null, false);
 
-      dummy = viewList;
-      return dummy;
+      return viewList;
     }
 
     #endregion

@@ -83,11 +83,11 @@ namespace DraveZo.Data
         SelectFiles selFiles = new SelectFiles();
         if (selFiles.GetFiles(mFileParams, filename))
         { // user selected file(s) to process.
-          return (IBSTierSetup)selFiles;
+          return selFiles;
         }
         else
         { 
-          return (IBSTierSetup)selFiles;
+          return selFiles;
         }
       }
       return null;
@@ -100,8 +100,8 @@ namespace DraveZo.Data
     protected override ISetupParams EstablishSetupParams()
     {
       mFileParams = new FileParams();
-      mISetupParams = (ISetupParams)mFileParams;
-      return (ISetupParams)mFileParams;
+      mISetupParams = mFileParams;
+      return mFileParams;
     }
 
     /// <summary>

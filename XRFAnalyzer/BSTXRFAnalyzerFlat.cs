@@ -136,10 +136,8 @@ namespace DraveZo.Data
 			}
 			catch (DataTierException dteErr) 
 			{
-				string msgErr = dteErr.Message;
-					
 				// Wrap Exception 'cause BS tier can only throw a BSTierException 
-				throw new BSTierException(msgErr);
+				throw new BSTierException(dteErr.Message);
 			}						
 		}	
 		

@@ -189,8 +189,7 @@ namespace DraveZo.Data
       { // add Inspection to mBRDataSet 
         if (mDataSet != null && mDataSet.Tables.Contains("InspectionInfo"))
         {
-          DataTable inspTable = new DataTable();
-          inspTable = mDataSet.Tables["InspectionInfo"];
+          DataTable inspTable = mDataSet.Tables["InspectionInfo"];
           mDataSet.Tables.Remove("InspectionInfo");
           mBRDataSet.Tables.Add(inspTable);
         }

@@ -165,9 +165,7 @@ namespace DraveZo.Data
 				&& mDataSet.Tables.Contains(
 				"InspectionInfo"))
 			{
-				DataTable tblInspectionInfo = new DataTable();
-
-				tblInspectionInfo = mDataSet.Tables["InspectionInfo"];
+				DataTable tblInspectionInfo = mDataSet.Tables["InspectionInfo"];
 				
 				mDataSet.Tables.Remove("InspectionInfo");
 
@@ -247,10 +245,8 @@ namespace DraveZo.Data
 			}
 			catch (DataTierException dteErr) 
 			{
-				string msgErr = dteErr.Message;
-				
 				// Wrap Exception 'cause BS tier can only throw a BSTierException 
-				throw new BSTierException(msgErr);
+				throw new BSTierException(dteErr.Message);
 			}						
 		}				
 

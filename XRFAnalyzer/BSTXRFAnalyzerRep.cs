@@ -343,7 +343,7 @@ public class StatsCalc
 
 	    try 
         {
-            double N = (double) mDataLen;
+            double N = mDataLen;
             double sumy = 0;
             double sumy2 = 0;
             for (int i = 0; i < N; i++)
