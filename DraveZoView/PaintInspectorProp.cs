@@ -36,7 +36,7 @@ namespace DraveZo.View
     protected PaintInspectorProp(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
     {
       //Get the version the PaintInspector properites is serialized as.
-      int cnt = info.GetInt32("PaintInspectorVersion");
+      int version = info.GetInt32("PaintInspectorVersion");
 
       mInspectionInfoTbl = (DataTable)info.GetValue("InspectionInfoTable", typeof(DataTable));
       mCertificationsTbl = (DataTable)info.GetValue("CertificationsTable", typeof(DataTable));

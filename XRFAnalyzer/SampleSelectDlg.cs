@@ -661,13 +661,13 @@ namespace DraveZo.Data
         }
 
         /// <summary>
-        /// Return the table in the dataset based on the name of the column.  This is useful for 
+        /// Return the table in the dataset by its name.  This is useful for 
         /// DataSet Objects which contain more than one table.
         /// </summary>
-        /// <param name="ColumnName">The table name to be used to retrieve the table</param>
-		protected DataTable GetTable(string ColumnName)
+        /// <param name="tableName">The table name to be used to retrieve the table</param>
+		protected DataTable GetTable(string tableName)
 		{
-			return mDs.Tables[ColumnName];
+			return mDs.Tables[tableName];
 		}
 
 		#endregion // Methods

@@ -275,12 +275,12 @@ namespace DraveZo.Data
 					cData = this.GetToken(); 
 
 					// spiltting line into tokens
-					string SampleLine = GetTokenAt(line, "[,]", mSamplesTokenCnt);
-					if ( SampleLine != null)
+					string sampleName = GetTokenAt(line, "[,]", mSamplesTokenCnt);
+					if ( sampleName != null)
 					{
-						if (curSampleName != SampleLine)
+						if (curSampleName != sampleName)
 						{						
-							curSampleName = SampleLine;											
+							curSampleName = sampleName;											
 							
 							// Handle Samples; when Repeated Line is not Found
 							// Add new Sample Row - for when Repeated line
