@@ -513,7 +513,9 @@ namespace DraveZo.View
 					byte[] img = new byte[fs.Length];
 					fs.Read(img,0,System.Convert.ToInt32(fs.Length));
 
-					Bitmap bmp = new Bitmap (Image.FromStream(new MemoryStream(img)));
+					Bitmap bmp;
+					using (Image image = Image.FromStream(new MemoryStream(img)))
+						bmp = new Bitmap (image);
 					ultraPictureBox1.Image = bmp;
 					mCurrentRow[mPictIdx] = img;
 					EnablePicture(true);
