@@ -553,6 +553,7 @@ namespace DraveZo.View
 			dlg = new PictureDlg();
 			dlg.PictBitmap = (Bitmap)ultraPictureBox1.Image;
 			dlg.ShowDialog();
+			dlg.Dispose();
 		}
 		private void txtCommentData_Validated(object sender, System.EventArgs e)
 		{

@@ -142,6 +142,7 @@ namespace DraveZo.Tests
 			Assert.True(Find<Button>(view, "btnPicDelete").Enabled);
 
 			Size shown = Size.Empty;
+			PictureDlg opened = null;
 			Timer timer = new Timer();
 			timer.Interval = 50;
 			timer.Tick += delegate
@@ -151,12 +152,16 @@ namespace DraveZo.Tests
 				{
 					timer.Stop();
 					shown = dlg.PictBitmap.Size;
+					opened = dlg;
 					dlg.Close();
 				}
 			};
 			timer.Start();
 			Raise(picture, "OnDoubleClick");
 			Assert.Equal(new Size(64, 48), shown);
+			// the closed dialog is disposed; the view keeps its picture
+			Assert.True(opened.IsDisposed);
+			Assert.Equal(new Size(64, 48), ((Bitmap)((PictureBox)picture).Image).Size);
 
 			Find<Button>(view, "btnPicDelete").PerformClick();
 			Assert.Equal(DBNull.Value, data.Tables["Samples"].Rows[0]["Picture"]);
